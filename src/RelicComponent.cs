@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class RelicComponent : MonoBehaviour {
+    public string firstName;
+    public string secondName;
+    public string thirdName;
+
+	public RelicComponent()
+	{
+	}
+}

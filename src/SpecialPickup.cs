@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class SpecialPickup : GenericPickup {
+    public SpecialSpawnType spawnType;
+
+	public SpecialPickup()
+	{
+	}
+
+    public override void PickupCinematicCompleted() {
+        base.PickupCinematicCompleted();
+        PlayerObject po = GameMap.GetInstance().GetPlayer();
+        po.GrantPower(spawnType);
+    }
+}
