@@ -1,0 +1,11 @@
+public enum CardinalDirection
+{
+	North,
+	NorthEast,
+	East,
+	SouthEast,
+	South,
+	SouthWest,
+	West,
+	NorthWest
+}

@@ -1,0 +1,4 @@
+public interface IDialogueRecipient
+{
+	string GetRecipientName();
+}

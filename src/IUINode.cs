@@ -1,0 +1,3 @@
+public interface IUINode {
+	void Initialize(int index, object data, bool visible);
+}

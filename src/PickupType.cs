@@ -1,0 +1,8 @@
+public enum PickupType
+{
+	Color_Orb,
+	Star,
+	Relic,
+	Special,
+	Diamond
+}

@@ -1,0 +1,7 @@
+public enum SpecialSpawnType
+{
+	Blue,
+	Red,
+	Yellow,
+	Fire
+}

@@ -1,0 +1,6 @@
+public enum TimeOfDay
+{
+	All,
+	Day,
+	Night
+}
