@@ -11,18 +11,11 @@ public static class Program
 
 	public static void Main(string[] args)
 	{
-		Host.BeginLoad();
-		UIScene.Build();
-		WorldScene.Build(args.Length > 0 ? args[0] : "data/world.txt");
-		Host.EndLoad();
-		Host.Step(frameTime);
-		Report();
-
+		Load(args.Length > 0 ? args[0] : "data/world.txt");
 		string line;
 		while(!Host.hasQuit && (line = Console.ReadLine()) != null)
 		{
-			Run(line.Trim().Split(new char[]{' '}, 2));
-			Report();
+			Run(line);
 		}
 		if(!Host.hasQuit)
 		{
@@ -30,8 +23,21 @@ public static class Program
 		}
 	}
 
-	static void Run(string[] command)
+	public static void Load(string worldFile)
 	{
+		printed.Clear();
+		shown.Clear();
+		Host.BeginLoad();
+		UIScene.Build();
+		WorldScene.Build(worldFile);
+		Host.EndLoad();
+		Host.Step(frameTime);
+		Report();
+	}
+
+	public static void Run(string line)
+	{
+		string[] command = line.Trim().Split(new char[]{' '}, 2);
 		string arg = command.Length > 1 ? command[1] : "";
 		switch(command[0])
 		{
@@ -50,6 +56,7 @@ public static class Program
 		case "": break;
 		default: Console.Error.WriteLine("unknown command: " + command[0]); break;
 		}
+		Report();
 	}
 
 	static void Frames(int count)

@@ -10,6 +10,8 @@ public static class WorldScene
 
 	public static void Build(string worldFile)
 	{
+		prefabs.Clear();
+		loose.Clear();
 		GameObject cameraObject = new GameObject("GameCamera");
 		Camera camera = cameraObject.AddComponent<Camera>();
 		cameraObject.transform.position = new Vector3(5, 10, 4);
