@@ -11,6 +11,7 @@ public class Game : IDisposable
 	public const string Symbols = "@cshtBTgoO*RbryfPQYFDACS";
 	static readonly TextWriter console = Console.Out;
 	readonly StringWriter output = new StringWriter();
+	public string started;
 	readonly string folder = Path.Combine(Path.GetTempPath(), "tileworld-" + Guid.NewGuid().ToString("N"));
 
 	public Game(string world, int seed = 1)
@@ -28,6 +29,7 @@ public class Game : IDisposable
 		UnityEngine.Random.seed = seed;
 		Console.SetOut(output);
 		Program.Load(Path.Combine(folder, "world.txt"));
+		started = output.ToString();
 	}
 
 	// Quits as the host does, then starts again on the same save file.

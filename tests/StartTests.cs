@@ -1,16 +1,121 @@
+using UnityEngine;
 using Xunit;
 
 public class StartTests
 {
+	const string Field = "start 2 2 2 2\nmap\n.........T...\n.............\n..@.........o\n.............\n";
+
+	static int Painted()
+	{
+		WorldMap world = WorldMap.GetInstance();
+		int count = 0;
+		for(int x = 0; x < world.width; x++)
+		{
+			for(int y = 0; y < world.height; y++)
+			{
+				if(world.IsPainted(x, y))
+				{
+					count++;
+				}
+			}
+		}
+		return count;
+	}
+
 	[Fact]
 	public void StartShowsTheLoadingScreenAndBuildsTheWindowRoundThePlayer()
 	{
-		using(Game game = new Game("map\n...\n.@o\n...\n"))
+		using(Game game = new Game(Field))
 		{
+			Assert.Contains("show InitializationHub", game.started);
 			string output = game.Run("map");
-			Assert.Equal(5, game.Player.parentTile.x);
-			Assert.Equal(4, game.Player.parentTile.y);
-			Assert.Contains("@O", output);
+			Assert.Equal(new Vector2(5, 4), game.Player.parentTile.tileCoords);
+			Assert.Equal(2, game.Player.world_x);
+			Assert.Contains("..@.....", output);
+			Assert.True(CaS_UILayout.GetInstance().hud.IsVisible());
+		}
+	}
+
+	[Fact]
+	public void WalkingScrollsTheWindowBindsWhatComesInAndSavesWhatLeaves()
+	{
+		using(Game game = new Game(Field))
+		{
+			Assert.Null(game.At(5, 0));
+			game.Run("right");
+			Assert.Equal(3, game.Player.world_x);
+			Assert.Equal(new Vector2(5, 4), game.Player.parentTile.tileCoords);
+			Assert.Equal(1f, game.Stat("LeaveHome"));
+			game.Run("right");
+			Riser riser = game.At(5, 2).GetComponentInChildren<Riser>();
+			Assert.True(riser.transform.localPosition.y < 0f);
+			game.Run("wait 1");
+			Assert.Equal(0f, riser.transform.localPosition.y);
+			game.Run("right", "right", "right");
+			Assert.IsType<ColorPickup>(game.At(5, 0));
+
+			game.Run("left", "left", "left", "left", "left");
+			Assert.NotNull(StorageMap.GetEntry(StorageMap.CellKey(12, 1)));
+		}
+	}
+
+	[Fact]
+	public void ABlockedStepPlaysTheFailedMoveAndJostlesTheTree()
+	{
+		using(Game game = new Game("map\n.T\n.@\n"))
+		{
+			game.Run("right");
+			Assert.Equal(1, game.Player.world_x);
+			Assert.True(game.Player.animationTarget.animation.IsPlaying("Bump"));
+			game.Run("up");
+			Assert.Equal(0, game.Player.world_y);
+			Assert.True(game.At(0, 1).animationTarget.animation.IsPlaying("Jostle"));
+			Assert.Equal(1f, game.Stat("TreesJostled"));
+		}
+	}
+
+	[Fact]
+	public void StepsPaintTheGroundInThePlayersFadingColour()
+	{
+		using(Game game = new Game(Field))
+		{
+			Color start = game.Player.GetObjectColor();
+			game.Run("right");
+			Assert.Equal(5, Painted());
+			Assert.Equal(5, game.Player.brain.squaresColored);
+			Assert.Equal(5f / 52f, ColorTracker.Instance.GetTotalWorldColored());
+			Color faded = game.Player.GetObjectColor();
+			Assert.True(faded.g > start.g);
+			Assert.Equal(faded, game.Map.GetGameColorAt(5, 4));
+			Assert.Contains("#@#", game.Run("map"));
+
+			game.Player.startColor = new Color(0.5f, 0.5f, 0.5f);
+			game.Player.ColorObject(new Color[]{game.Player.startColor}, true, true);
+			game.Run("right");
+			Assert.Equal(5, Painted());
+		}
+	}
+
+	[Fact]
+	public void QuittingKeepsTheWorldAndRestartingClearsIt()
+	{
+		using(Game game = new Game(Field))
+		{
+			game.Run("right", "up");
+			game.Map.hasRed = true;
+			int painted = Painted();
+			game.Restart();
+			Assert.Equal(3, game.Player.world_x);
+			Assert.Equal(painted, Painted());
+			Assert.True(game.Map.hasRed);
+			Assert.Equal(1f, game.Stat("LeaveHome"));
+
+			GameController.GetInstance().SetState(GameController.GamePhase.Restarting);
+			game.Run("wait 0.1");
+			Assert.Equal(2, game.Player.world_x);
+			Assert.Equal(0, Painted());
+			Assert.False(game.Map.hasRed);
+			Assert.Equal(0f, game.Stat("LeaveHome"));
 		}
 	}
 }
