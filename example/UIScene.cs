@@ -145,7 +145,10 @@ public static class UIScene {
 		hub.achievementCamera = hub.elementCamera;
 		hub.achievementTitle = Text("AchievementsTitle", h, "Achievements").gameObject;
 		hub.journalTitle = Text("JournalTitle", h, "Journal").gameObject;
-		hub.decryptionTitle = Text("DecryptionTitle", h, "Tiny writing").gameObject;
+		TextMesh tinyTitle = Text("DecryptionTitle", h, "Tiny writing");
+		tinyTitle.font = ui.otherFont;
+		tinyTitle.renderer.material = ui.otherFont.material;
+		hub.decryptionTitle = tinyTitle.gameObject;
 		hub.text_achievementCount = Text("AchievementCount", h, "");
 		hub.text_journalCount = Text("JournalCount", h, "");
 		hub.text_decryptionCount = Text("DecryptionCount", h, "");

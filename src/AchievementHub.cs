@@ -502,6 +502,7 @@ public class AchievementHub : UIElement {
 		else if(audioToggle.ProcessClick(clickObject) && !GameController.GetInstance().RequiresMouseUp())
 		{
 			AudioManager.GetInstance().ToggleAudio();
+			InitializeAudio();
 		} else if(!GameController.GetInstance().RequiresMouseUp() && button_journalEntries.ProcessClick(clickObject))
 		{
 			ShowJournal();

@@ -14,6 +14,7 @@ public class AchievementNode : MonoBehaviour, IUINode {
 	}
 
 	public void RefreshAchievementText() {
+		completed = completed && achievement.HasBeenAchieved();
 		int value = (int)Mathf.Min(PlayerStatistics.GetInstance().GetValue(achievement.statKey), achievement.achievementValue);
 		achievementText.text = achievement.title + " " + value + "/" + achievement.achievementValue;
 		completedMark.SetActive(completed);

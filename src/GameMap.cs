@@ -349,6 +349,8 @@ public class GameMap : MonoBehaviour, ISaveable
 	public void BeginMovement(Vector2 direction, float walkSpeed)
 	{
 		GetCentreTile().inTransit = true;
+		player.world_x += (int)direction.x;
+		player.world_y += (int)direction.y;
 	}
 
 	public void UpdateMovement(Vector2 direction, float n)

@@ -15,6 +15,7 @@ public class IntelligentPathingEntity : PathingEntity
 	protected int target_x;
 	protected int target_y;
 	protected float currentIdleTime = 0f;
+	private GameTile enteringTile;
 
 	public bool CanReceiveStar()
 	{
@@ -121,6 +122,9 @@ public class IntelligentPathingEntity : PathingEntity
 
 	public override void OnBeginMove(Vector2 movementDirection)
 	{
+		int x, y;
+		gameMap.DirectionToGameCoordinates(movementDirection, parentTile.x, parentTile.y, out x, out y);
+		enteringTile = gameMap.GetTileAt(x, y);
 	}
 
 	public override void OnUpdateMovement(float deltaTime, float n)
@@ -162,6 +166,11 @@ public class IntelligentPathingEntity : PathingEntity
 
 	public override void OnCleanObject()
 	{
+		if(isMoving && enteringTile != null)
+		{
+			enteringTile.FreeTile();
+		}
+		enteringTile = null;
 		base.OnCleanObject();
 		hasTarget = false;
 		currentIdleTime = 0f;

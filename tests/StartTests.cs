@@ -3,7 +3,7 @@ using Xunit;
 
 public class StartTests
 {
-	const string Field = "start 2 2 2 2\nmap\n.........T...\n.............\n..@.........o\n.............\n";
+	const string Field = "start 2 1 2 1\nmap\n.........T...\n.............\n..@.........o\n.............\n";
 
 	static int Painted()
 	{
