@@ -115,6 +115,12 @@ public class GameMap : MonoBehaviour, ISaveable
 	private TileBoundObject Spawn(int id, GameTile tile, string saveString)
 	{
 		TileBoundObject tbo = AssetPool.Instantiate(objectPrefabs[id]).GetComponent<TileBoundObject>();
+		Color[] colors = objectPrefabs[id].GetComponent<TileBoundObject>().objectColor;
+		tbo.objectColor = colors == null ? null : (Color[])colors.Clone();
+		if(tbo is PathingEntity)
+		{
+			((PathingEntity)tbo).brain = new Brain();
+		}
 		tbo.objectID = id;
 		tbo.gameMap = this;
 		tbo.worldMap = worldMap;

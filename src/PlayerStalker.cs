@@ -25,4 +25,14 @@ public class PlayerStalker : IntelligentPathingEntity
 			TinyThingManager.GetInstance().RegisterTinyThing(this as TinyThing);
 		}
 	}
+
+	public override void OnCleanObject()
+	{
+		base.OnCleanObject();
+
+		if(this is TinyThing)
+		{
+			(this as TinyThing)._tinyThingPaintColor = Color.black;
+		}
+	}
 }

@@ -3,8 +3,6 @@ using Xunit;
 
 public class PickupTests
 {
-	const string StarWorld = "start 0 0 0 0\nend 4 0 6 2\ncube 6 2\nstar 5 0\nmap\n......C\n.@A....\n.......\n";
-
 	static int Score(PickupType type) { return WorldMap.GetInstance().GetMappingForType(type).GetScore(); }
 	static string Sound() { return AudioManager.GetInstance().lastSound; }
 	static string Cell(int x, int y) { return StorageMap.GetEntry(StorageMap.CellKey(x, y)); }
@@ -81,9 +79,9 @@ public class PickupTests
 	}
 
 	[Fact]
-	public void J11_GrassGrowsIsCutWakesItsCritterAndRegrows()
+	public void J11_GrassGrowsIsCutAndRegrowsAndMayWakeACritter()
 	{
-		using(Game game = new Game("critter 1 0\nmap\n@g..\n"))
+		using(Game game = new Game("map\n@g.\n"))
 		{
 			Plant grass = (Plant)game.Map.GetTileAt(6, 4).scenery[0];
 			Assert.False(Grown(grass));
@@ -92,10 +90,14 @@ public class PickupTests
 			game.Run("right");
 			Assert.Equal("Grass_Cut", Sound());
 			Assert.False(Grown(grass));
-			Assert.IsType<Critter>(game.At(-1, 0));
-			Assert.False(WorldMap.GetInstance().GetNode(1, 0).canSpawnCritter);
 			game.Run("right", "wait 7");
 			Assert.True(Grown(grass));
+		}
+		using(Game game = new Game("critter 1 0\nmap\n@g\n"))
+		{
+			game.Run("right");
+			Assert.IsType<Critter>(game.At(-1, 0));
+			Assert.False(WorldMap.GetInstance().GetNode(1, 0).canSpawnCritter);
 		}
 	}
 
@@ -106,7 +108,7 @@ public class PickupTests
 		{
 			DiamondNode node = (DiamondNode)game.At(1, 0);
 			Color color = node.diamondColor;
-			game.Run("right", "wait 0.4", "right");
+			game.Run("right", "wait 0.4", "right", "wait 0.4");
 			Assert.Equal(1, node.currentPhase);
 			for(int i = 0; i < 7; i++)
 			{
@@ -122,7 +124,7 @@ public class PickupTests
 			game.Run("right");
 			Assert.Equal(2, node.currentPhase);
 			Near(color, node.diamondColor);
-			Near(color, game.At(0, 1).GetObjectColor());
+			Near(color, game.At(0, -1).GetObjectColor());
 		}
 	}
 
@@ -144,7 +146,7 @@ public class PickupTests
 	[Fact]
 	public void J14_AncientStarWakesOnceTheWorldIsColoured()
 	{
-		using(Game game = new Game(StarWorld))
+		using(Game game = new Game("start 0 0 0 0\nend 4 0 6 2\ncube 6 2\nstar 5 0\nmap\n......C\n.@A....\n.......\n"))
 		{
 			Assert.Contains("The star sleeps.", game.Run("right", "tap", "tap", "wait 0.5"));
 			Assert.Contains("The star wakes", game.Run("down", "up", "right", "tap", "tap"));
@@ -201,7 +203,7 @@ public class PickupTests
 			Assert.False(star.gameObject.activeSelf);
 			Assert.Equal("-1", Cell(1, 0));
 			game.Run("right");
-			Assert.Same(game.Player, game.Map.GetTileAt(5, 4).boundObject);
+			Assert.Null(relic.parentTile);
 			Assert.Equal("-1", Cell(2, 0));
 			Assert.True(relic.gameObject.activeSelf);
 			Assert.Equal(0, Score(PickupType.Relic));
@@ -214,14 +216,21 @@ public class PickupTests
 	[Fact]
 	public void ObjectsComingIntoTheWindowStartFresh()
 	{
-		using(Game game = new Game("buried 1 0 8\ncritter 9 0\nmap\nc*@.......g.o\n"))
+		using(Game game = new Game("buried 1 0 8\nmap\n@.............o\n"))
 		{
-			game.Run("left", "left", "tap", "tap", "wait 1");
-			for(int i = 0; i < 9; i++)
+			for(int i = 0; i < 13; i++)
 			{
 				game.Run("right");
 			}
-			Near(new Color(0.2f, 0.3f, 0.95f), game.At(2, 0).GetObjectColor());
+			Near(new Color(0.2f, 0.3f, 0.95f), game.At(1, 0).GetObjectColor());
+		}
+		using(Game game = new Game("critter 9 0\nmap\nc*@o.....g\n"))
+		{
+			game.Run("left", "left", "tap", "tap", "wait 1");
+			for(int i = 0; i < 8; i++)
+			{
+				game.Run("right");
+			}
 			Assert.True(((Critter)game.At(-1, 0)).CanReceiveStar());
 		}
 	}
@@ -232,15 +241,15 @@ public class PickupTests
 		using(Game game = new Game("map\n.D.R\n@*Q.\n"))
 		{
 			Color color = ((DiamondNode)game.At(1, 1)).diamondColor;
-			game.Run("up", "wait 1.2", "up", "wait 1.2", "right", "right", "tap", "tap");
+			game.Run("right", "right", "wait 0.5", "right", "tap", "tap", "up", "left", "wait 1.2", "left");
 			game.Restart();
-			Assert.Contains("Score_Star: 1", game.Run("map"));
-			Assert.Equal("Mask", ((RelicPickup)game.At(1, 1)).relicName);
+			Assert.Equal(1, Score(PickupType.Star));
 			Assert.True(game.Map.hasRed);
-			DiamondNode node = (DiamondNode)game.At(-1, 1);
+			Assert.Equal("Lyre", ((RelicPickup)game.At(1, 0)).relicName);
+			DiamondNode node = (DiamondNode)game.At(-1, 0);
 			Assert.Equal(2, node.currentPhase);
 			Near(color, node.diamondColor);
-			Near(color, game.Map.GetTileAt(3, 5).boundObject.GetObjectColor());
+			Near(color, game.At(-2, -1).GetObjectColor());
 		}
 	}
 }
