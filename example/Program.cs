@@ -77,8 +77,12 @@ public static class Program
 
 	static void Walk(KeyCode key)
 	{
-		Key(key);
 		PlayerObject player = GameMap.GetInstance().GetPlayer();
+		for(int i = 0; i < 30 && !player.CanMove(); i++)
+		{
+			Frames(1);
+		}
+		Key(key);
 		for(int i = 0; i < 600 && player.IsMoving(); i++)
 		{
 			Frames(1);
