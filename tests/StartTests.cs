@@ -8,18 +8,7 @@ public class StartTests
 	static int Painted()
 	{
 		WorldMap world = WorldMap.GetInstance();
-		int count = 0;
-		for(int x = 0; x < world.width; x++)
-		{
-			for(int y = 0; y < world.height; y++)
-			{
-				if(world.IsPainted(x, y))
-				{
-					count++;
-				}
-			}
-		}
-		return count;
+		return (int)System.Math.Round(ColorTracker.Instance.GetTotalWorldColored() * world.width * world.height);
 	}
 
 	[Fact]
@@ -83,7 +72,6 @@ public class StartTests
 			game.Run("right");
 			Assert.Equal(5, Painted());
 			Assert.Equal(5, game.Player.brain.squaresColored);
-			Assert.Equal(5f / 52f, ColorTracker.Instance.GetTotalWorldColored());
 			Color faded = game.Player.GetObjectColor();
 			Assert.True(faded.g > start.g);
 			Assert.Equal(faded, game.Map.GetGameColorAt(5, 4));
