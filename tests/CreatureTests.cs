@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -21,7 +20,7 @@ public class CreatureTests
 			Assert.Equal(1, game.Stat("CrittersMet"));
 			Assert.Equal(1, game.Stat("TreesJostled"));
 			PlayerStatistics.GetInstance().SetValue("StarReunited", 1);
-			Assert.Contains("Dialogue: We walk with you now.", game.Run("wait 1", "right", "tap"));
+			Assert.Contains("Dialogue: We walk with you now.", game.Run("right", "tap"));
 		}
 	}
 
@@ -108,7 +107,7 @@ public class CreatureTests
 	{
 		using(Game game = new Game("map\nt....@...........t\n"))
 		{
-			game.Run("right", "right", "right", "right", "right", "right", "right");
+			game.Run("wait 1.2", "right", "right", "right", "right", "right", "right", "right");
 			TinyThing tiny = (TinyThing)game.Map.GetRandomGameTile(typeof(TinyThing)).boundObject;
 			Assert.Equal(17, tiny.world_x);
 			Assert.Equal(ColorUtilities.GetAnalogousColors(tiny.GetObjectColor(), 0f, 0f)[1], tiny.GetTinyThingPaintColor());

@@ -37,9 +37,9 @@ public class DialogueTests
 			game.Restart();
 			Assert.Contains("Dialogue: Back again? The grass grows where you walk.", game.Run("right", "tap", "tap"));
 			Assert.False(DialogueManager.GetInstance().IsDialogueCompleted("Blob"));
-			Assert.Contains("Dialogue: I have said all I know.", game.Run("wait 1", "right", "tap", "tap"));
+			Assert.Contains("Dialogue: I have said all I know.", game.Run("right", "tap", "tap"));
 			Assert.True(DialogueManager.GetInstance().IsDialogueCompleted("Blob"));
-			Assert.Contains("Dialogue: Hello, painter.", game.Run("wait 1", "right", "tap", "tap"));
+			Assert.Contains("Dialogue: Hello, painter.", game.Run("right", "tap", "tap"));
 		}
 	}
 
