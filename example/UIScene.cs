@@ -110,7 +110,6 @@ public static class UIScene {
 
 		ScoreHub hud = ui.scoreHub = Hub<ScoreHub>("HUD", 6);
 		Transform u = hud.transform;
-		ui.hud = hud;
 		hud.scoreEntries = Scores("Score_", u);
 		hud.special_Blue = Special("Blue", u);
 		hud.special_Red = Special("Red", u);

@@ -12,7 +12,6 @@ public class CaS_UILayout : MonoBehaviour {
 	public PromptHub promptHub;
 	public AnnouncementHub announcementHub;
 	public BrainHub brainHub;
-	public UIElement hud;
 	public ScoreHub scoreHub;
 	public UIElement mapDisplay;
 	public UIButton mapIndicator;
@@ -44,11 +43,11 @@ public class CaS_UILayout : MonoBehaviour {
 		return null;
 	}
 
-	public bool HandleInput(Vector2 screenPosition) {
+	public void HandleInput(Vector2 screenPosition) {
 		UIElement front = GetFrontElement();
-		if(front == null) { return false; }
-		front.HandleInput(screenPosition);
-		return true;
+		if(front != null) {
+			front.HandleInput(screenPosition);
+		}
 	}
 
 	public void HandleSpecialInput(SpecialInput input) {
@@ -59,7 +58,7 @@ public class CaS_UILayout : MonoBehaviour {
 	}
 
 	public void HideAll() {
-		UIElement[] elements = new UIElement[] { initializationHub, dialogueHub, achievementHub, gameOverHub, promptHub, announcementHub, hud, mapDisplay };
+		UIElement[] elements = new UIElement[] { initializationHub, dialogueHub, achievementHub, gameOverHub, promptHub, announcementHub, scoreHub, mapDisplay };
 		for(int i = 0; i < elements.Length; i++) {
 			elements[i].Hide(true);
 		}
@@ -94,7 +93,7 @@ public class CaS_UILayout : MonoBehaviour {
 	}
 
 	public void ShowHUD() {
-		hud.Show();
+		scoreHub.Show();
 	}
 
 	public void ShowSpecials() {

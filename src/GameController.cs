@@ -139,7 +139,6 @@ public class GameController : MonoBehaviour
 	private void Restart()
 	{
 		PreviewLabs.PlayerPrefs.DeleteAll();
-		PlayerStatistics.ClearInstance();
 		CaS_UILayout.GetInstance().HideAll();
 		GameMap.GetInstance().ClearMap();
 		StartGame();

@@ -11,12 +11,6 @@ public class PlayerStatistics {
 		return instance;
 	}
 
-	public static void ClearInstance() {
-		Achievement[] achievements = GetInstance().achievements;
-		instance = new PlayerStatistics();
-		instance.achievements = achievements;
-	}
-
 	public float GetValue(string statName) {
 		return PreviewLabs.PlayerPrefs.GetFloat("STAT_" + statName, 0.0f);
 	}

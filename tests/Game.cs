@@ -25,7 +25,6 @@ public class Game : IDisposable
 	public void Start(int seed = 1)
 	{
 		Host.Reset();
-		PlayerStatistics.ClearInstance();
 		UnityEngine.Random.seed = seed;
 		Console.SetOut(output);
 		Program.Load(Path.Combine(folder, "world.txt"));

@@ -21,7 +21,7 @@ public class StartTests
 			Assert.Equal(new Vector2(5, 4), game.Player.parentTile.tileCoords);
 			Assert.Equal(2, game.Player.world_x);
 			Assert.Contains("..@.....", output);
-			Assert.True(CaS_UILayout.GetInstance().hud.IsVisible());
+			Assert.True(CaS_UILayout.GetInstance().scoreHub.IsVisible());
 		}
 	}
 
