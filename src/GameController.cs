@@ -37,11 +37,6 @@ public class GameController : MonoBehaviour
 		languageOverrides--;
 	}
 
-	public static bool IsLanguageOverridden()
-	{
-		return languageOverrides > 0;
-	}
-
 	void Start()
 	{
 		StartGame();

@@ -53,7 +53,6 @@ namespace PreviewLabs
 		static string Unescape(string s) => Regex.Replace(s, @"\\(.)", m => m.Groups[1].Value == "t" ? "\t" : m.Groups[1].Value == "n" ? "\n" : m.Groups[1].Value == "r" ? "\r" : m.Groups[1].Value);
 
 		public static bool HasKey(string key) => Store.ContainsKey(key);
-		public static void DeleteKey(string key) => Store.Remove(key);
 		public static void DeleteAll() => Store.Clear();
 
 		public static void SetInt(string key, int value) => Store[key] = value;
@@ -61,7 +60,6 @@ namespace PreviewLabs
 		public static void SetString(string key, string value) => Store[key] = value ?? "";
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Store.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0);
 		public static float GetFloat(string key, float defaultValue) => Store.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => Store.TryGetValue(key, out object v) && v is string s ? s : defaultValue;

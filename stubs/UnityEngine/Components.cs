@@ -14,8 +14,6 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width => 0;
-		public virtual int height => 0;
 	}
 
 	public class Texture2D : Texture
@@ -23,8 +21,8 @@ namespace UnityEngine
 		int w, h;
 		Color[] pixels;
 		public Texture2D(int width, int height) { w = width; h = height; pixels = new Color[width * height]; }
-		public override int width => w;
-		public override int height => h;
+		public int width => w;
+		public int height => h;
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
 		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
 		public void Apply() { }
@@ -32,7 +30,7 @@ namespace UnityEngine
 
 	public class Font : Object
 	{
-		public Material material { get; set; } = new Material();
+		public Material material { get; } = new Material();
 	}
 
 	public class Mesh : Object
@@ -54,13 +52,11 @@ namespace UnityEngine
 	{
 		Material shared;
 		[NonSerialized] bool own;
-		public bool enabled { get; set; } = true;
 		public bool castShadows { get; set; } = true;
 		public bool receiveShadows { get; set; } = true;
 		public Material sharedMaterial
 		{
 			get { if (shared == null) { shared = new Material(); own = true; } return shared; }
-			set => shared = value;
 		}
 		public Material material
 		{
@@ -91,9 +87,8 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class ParticleSystem : Component
@@ -102,7 +97,6 @@ namespace UnityEngine
 		[NonSerialized] double end = double.MinValue;
 		public bool isPlaying => Engine.time < end;
 		public void Play() => end = Engine.time + duration - 1e-5;
-		public void Stop() => end = double.MinValue;
 		public bool IsAlive() => isPlaying;
 	}
 
@@ -123,11 +117,9 @@ namespace UnityEngine
 		internal bool playing;
 		public float time, speed = 1, weight = 1;
 		public int layer;
-		public string name => stateName;
 		public float length => clip.length;
-		public bool enabled { get => playing; set => playing = value; }
-		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
-		public float normalizedSpeed { get => length > 0 ? speed / length : 0; set => speed = value * length; }
+		public float normalizedTime { set => time = value * length; }
+		public float normalizedSpeed { set => speed = value * length; }
 		public void AddMixingTransform(Transform mix) { }
 	}
 
@@ -136,7 +128,6 @@ namespace UnityEngine
 		List<AnimationState> states = new List<AnimationState>();
 
 		public AnimationState this[string name] => states.Find(s => s.stateName == name);
-		public bool isPlaying => states.Exists(s => s.playing);
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.playing; }
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -156,7 +147,6 @@ namespace UnityEngine
 		}
 
 		public void Stop() { foreach (AnimationState s in states) Halt(s); }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) Halt(s); }
 		public void Sample() { }
 		static void Halt(AnimationState s) { s.playing = false; s.time = 0; }
 
@@ -199,19 +189,17 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
+		public bool enabled { get; } = true;
 	}
 
 	public class BoxCollider : Collider
@@ -240,7 +228,7 @@ namespace UnityEngine
 					|| !Slab(ray.origin.z, ray.direction.z, c.z, Math.Abs(half.z), ref near, ref far)) continue;
 				if (hit && near >= hitInfo.distance) continue;
 				hit = true;
-				hitInfo = new RaycastHit { collider = box, distance = near, point = ray.GetPoint(near) };
+				hitInfo = new RaycastHit { collider = box, distance = near };
 			}
 			return hit;
 		}

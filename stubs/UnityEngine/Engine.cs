@@ -256,7 +256,6 @@ namespace UnityEngine
 			frame++;
 			time += dt;
 			Time.deltaTime = dt;
-			Time.time = (float)time;
 			Input.NextFrame();
 			foreach (Component c in FindAll(typeof(Component)))
 			{
@@ -305,7 +304,7 @@ namespace UnityEngine
 			loading = inStep = quitPending = Host.hasQuit = false;
 			frame = 0;
 			time = 0;
-			Time.deltaTime = Time.time = 0;
+			Time.deltaTime = 0;
 			Input.Clear();
 		}
 	}

@@ -38,7 +38,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool active = true, inScene = true, visible;
 		[NonSerialized] Transform _transform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -60,13 +59,6 @@ namespace UnityEngine
 			if (active == value) return;
 			active = value;
 			Engine.Refresh(this);
-		}
-
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in Engine.objects.ToArray())
-				if (go.name == name && go.inScene && go.activeInHierarchy) return go;
-			return null;
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -116,10 +108,8 @@ namespace UnityEngine
 		public override string name { get => go.name; set => go.name = value; }
 
 		public T GetComponent<T>() where T : Component => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() where T : Component => go.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
 	}
 
 	public class Behaviour : Component
@@ -149,11 +139,9 @@ namespace UnityEngine
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
 
 		public Vector3 localPosition { get => lp; set => lp = value; }
-		public Quaternion localRotation { get => lr; set => lr = value; }
+		public Quaternion localRotation { set => lr = value; }
 		public Vector3 localScale { get => ls; set => ls = value; }
 		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
 
 		public Transform parent
 		{
@@ -183,7 +171,6 @@ namespace UnityEngine
 			get => parentRaw == null ? lr : parentRaw.rotation * lr;
 			set => lr = parentRaw == null ? value : Quaternion.Inverse(parentRaw.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentRaw == null ? ls : Vector3.Scale(parentRaw.lossyScale, ls);
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
