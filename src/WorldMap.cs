@@ -28,7 +28,6 @@ public class WorldMap : MonoBehaviour, ISaveable
 	public string worldFile = "data/world.txt";
 	public string objectSymbols;
 	public int playerID;
-	public int ancientCubeID;
 	public int cubeAndStarID;
 
 	public Vector2 playerStart;
