@@ -34,9 +34,4 @@ public class TinyThingManager
 	{
 		tinyThingCount--;
 	}
-
-	public int GetTinyThingCount()
-	{
-		return tinyThingCount;
-	}
 }

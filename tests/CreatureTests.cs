@@ -47,12 +47,12 @@ public class CreatureTests
 		using(Game game = new Game("map\n...\n@t.\n...\n"))
 		{
 			TinyThing tiny = (TinyThing)game.At(1, 0);
-			int count = TinyThingManager.GetInstance().GetTinyThingCount();
+			int count = TinyThingManager.GetInstance().tinyThingCount;
 			Color death = ColorUtilities.GetComplementaryColors(tiny.GetObjectColor(), 0f, 0f)[1];
 			game.Player.startColor = Color.white;
 			game.Player.ColorObject(new Color[]{Color.white}, true, true);
 			game.Run("right");
-			Assert.Equal(count - 1, TinyThingManager.GetInstance().GetTinyThingCount());
+			Assert.Equal(count - 1, TinyThingManager.GetInstance().tinyThingCount);
 			Assert.DoesNotContain(tiny, TinyThingManager.GetInstance().tinyThings);
 			Assert.Equal(death, game.Map.GetGameColorAt(game.Player.parentTile.x, game.Player.parentTile.y));
 			Assert.Equal(death, game.Map.GetGameColorAt(game.Player.parentTile.x, game.Player.parentTile.y + 1));
