@@ -8,6 +8,7 @@ public static class Program
 	const float frameTime = 1f / 30f;
 	static Dictionary<TextMesh, string> printed = new Dictionary<TextMesh, string>();
 	static Dictionary<UIElement, bool> shown = new Dictionary<UIElement, bool>();
+	static bool labelShown;
 
 	public static void Main(string[] args)
 	{
@@ -27,6 +28,7 @@ public static class Program
 	{
 		printed.Clear();
 		shown.Clear();
+		labelShown = false;
 		Host.BeginLoad();
 		UIScene.Build();
 		WorldScene.Build(worldFile);
@@ -163,6 +165,12 @@ public static class Program
 				Console.WriteLine((visible ? "show " : "hide ") + element.name);
 				shown[element] = visible;
 			}
+		}
+		BrainHub label = CaS_UILayout.GetInstance().brainHub;
+		if(label.gameObject.activeSelf != labelShown)
+		{
+			labelShown = label.gameObject.activeSelf;
+			Console.WriteLine((labelShown ? "show " : "hide ") + label.name);
 		}
 		foreach(TextMesh text in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
 		{

@@ -415,6 +415,7 @@ public class GameMap : MonoBehaviour, ISaveable
 		Bind(player, centre);
 		player.SetPosition(centre.position, centre.normal);
 		gameCamera.transform.position = centre.position + cameraOffset;
+		player.SetBrainBind(direction, false, false);
 	}
 
 	private void MoveBoundObjects(GameTile tile)

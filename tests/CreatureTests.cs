@@ -42,6 +42,18 @@ public class CreatureTests
 	}
 
 	[Fact]
+	public void AfterAStepTheLabelNamesWhatStandsAheadAndHidesWithNothingThere()
+	{
+		using(Game game = new Game("map\nT\n.\n@\n.\n"))
+		{
+			string toward = game.Run("up");
+			Assert.Contains("show BrainHub", toward);
+			Assert.Contains("TargetName: Tree", toward);
+			Assert.Contains("hide BrainHub", game.Run("down"));
+		}
+	}
+
+	[Fact]
 	public void WalkingOntoATinyThingKillsItWithASplashOfItsDeathColour()
 	{
 		using(Game game = new Game("map\n...\n@t.\n...\n"))
