@@ -156,6 +156,9 @@ public static class UIScene {
 		hub.button_achievements = Button<UIButton>("Achievements", h, -5.5f, 4.2f);
 		hub.button_journalEntries = Button<UIButton>("Journal", h, -4.0f, 4.2f);
 		hub.button_decryptEntries = Button<UIButton>("Decryption", h, -2.5f, 4.2f);
+		TextMesh tinyTab = Text("DecryptionLabel", hub.button_decryptEntries.transform, "Tiny writing");
+		tinyTab.font = ui.otherFont;
+		tinyTab.renderer.material = ui.otherFont.material;
 		hub.audioToggle = Button<UIButton>("Audio", h, 2.5f, 4.2f);
 		hub.strikethrough = Text("Strikethrough", hub.audioToggle.transform, "----").gameObject;
 		ui.mapIndicator = Button<UIButton>("Map", h, 4.0f, 4.2f);

@@ -110,6 +110,8 @@ public static class WorldScene
 			phase.animationTarget = Child(phase.gameObject, "Shape", "Spawn");
 			phase.spawnAnimation = "Spawn";
 			phase.spawnParticle = Child(phase.gameObject, "Spark").AddComponent<ParticleSystem>();
+			phase.diamondEntity = phase.gameObject.AddComponent<ColorableEntity>();
+			phase.animationTarget.AddComponent<MeshRenderer>();
 			diamond.prefab_Phases[i] = phase.gameObject;
 		}
 
@@ -198,7 +200,7 @@ public static class WorldScene
 		box.anim_Back = "Back";
 		critter._unwrappableObject = box;
 		critter.dialogueCinematic = Cine(critter.gameObject, "");
-		critter.covenantCinematic = Cine(critter.gameObject, "Covenant");
+		critter.covenantCinematic = Cine(critter.gameObject, name == "Sage" ? "" : "Covenant");
 	}
 
 	static void Orb(Color color, PickupEffect effect)

@@ -6,7 +6,7 @@ public class CreatureTests
 	[Fact]
 	public void BumpingACritterStopsItAndItsLineTypesCompletesAndEnds()
 	{
-		using(Game game = new Game("map\nT@c\n"))
+		using(Game game = new Game("map\nTsT\nT@c\n"))
 		{
 			Critter blob = (Critter)game.At(1, 0);
 			string output = game.Run("right");
@@ -20,7 +20,14 @@ public class CreatureTests
 			Assert.Equal(1, game.Stat("CrittersMet"));
 			Assert.Equal(1, game.Stat("TreesJostled"));
 			PlayerStatistics.GetInstance().SetValue("StarReunited", 1);
-			Assert.Contains("Dialogue: We walk with you now.", game.Run("right", "tap"));
+			Assert.Contains("Dialogue: We walk with you now.", game.Run("right", "tap", "tap"));
+			string sage = "";
+			for(int i = 0; i < 20 && !sage.Contains("The star shines again"); i++)
+			{
+				sage = game.Run("up", "tap", "tap");
+				Assert.DoesNotContain("We walk with you now.", sage);
+			}
+			Assert.Contains(" and everywhere.", sage);
 		}
 	}
 

@@ -124,6 +124,7 @@ public class PickupTests
 			game.Run("right");
 			Assert.Equal(2, node.currentPhase);
 			Near(color, node.diamondColor);
+			Near(color, node.animationTarget.GetComponentInChildren<DiamondNodePhase>().GetComponentInChildren<MeshRenderer>().material.color);
 			Near(color, game.At(0, -1).GetObjectColor());
 		}
 	}

@@ -56,6 +56,7 @@ public class ScreenTests
 			Assert.Contains("hide DecryptionHub", done);
 			Assert.Equal(1, game.Stat("Decryption_Complete"));
 			Assert.Same(CaS_UILayout.GetInstance().standardFont, Hub.decryptionTitle.GetComponent<TextMesh>().font);
+			Assert.Same(CaS_UILayout.GetInstance().standardFont, Hub.button_decryptEntries.GetComponentInChildren<TextMesh>().font);
 
 			game.Run("click Audio");
 			Assert.False(AudioManager.GetInstance().IsEnabled());
