@@ -29,12 +29,25 @@ public static class Program
 		printed.Clear();
 		shown.Clear();
 		labelShown = false;
-		Host.BeginLoad();
-		UIScene.Build();
-		WorldScene.Build(worldFile);
-		Host.EndLoad();
+		Host.LoadScene(() => { UIScene.Build(); WorldScene.Build(worldFile); });
+		Settle();
+		Report();
+	}
+
+	// A scene just loaded (at the start or by a restart) runs its first frame, then until its loading screen is gone.
+	static void Settle()
+	{
+		if(GameMap.GetInstance().GetPlayer() != null)
+		{
+			return;
+		}
 		Host.Step(frameTime);
 		Report();
+		UIElement loading = CaS_UILayout.GetInstance().initializationHub;
+		for(int i = 0; i < 300 && loading.IsVisible(); i++)
+		{
+			Host.Step(frameTime);
+		}
 	}
 
 	public static void Run(string line)
@@ -58,6 +71,7 @@ public static class Program
 		case "": break;
 		default: Console.Error.WriteLine("unknown command: " + command[0]); break;
 		}
+		Settle();
 		Report();
 	}
 

@@ -80,6 +80,7 @@ public static class UIScene {
 
 		InitializationHub init = ui.initializationHub = Hub<InitializationHub>("InitializationHub", 0);
 		init.textures = new Texture2D[] { new Texture2D(4, 4), new Texture2D(4, 4) };
+		init.disappearTime = 0.5f;
 		init.targetRenderer = Make("Splash", init.transform, 0, 0).AddComponent<MeshRenderer>();
 		new GameObject("ShowElement").AddComponent<ShowElement>().targetElement = init;
 

@@ -57,14 +57,6 @@ public class CaS_UILayout : MonoBehaviour {
 		}
 	}
 
-	public void HideAll() {
-		UIElement[] elements = new UIElement[] { initializationHub, dialogueHub, achievementHub, gameOverHub, promptHub, announcementHub, scoreHub, mapDisplay };
-		for(int i = 0; i < elements.Length; i++) {
-			elements[i].Hide(true);
-		}
-		HideBrainHub();
-	}
-
 	public void ShowAchievementHub() {
 		achievementHub.Show();
 	}

@@ -39,15 +39,11 @@ public class GameController : MonoBehaviour
 
 	void Start()
 	{
-		StartGame();
-	}
-
-	private void StartGame()
-	{
 		WorldMap.GetInstance().LoadWorld();
 		GameMap.GetInstance().BuildMap();
 		CaS_UILayout.GetInstance().ShowHUD();
 		CaS_UILayout.GetInstance().ShowSpecials();
+		CaS_UILayout.GetInstance().initializationHub.Hide();
 		currentPhase = GamePhase.Playing;
 		inputLocked = false;
 	}
@@ -57,6 +53,7 @@ public class GameController : MonoBehaviour
 		if(currentPhase == GamePhase.Restarting)
 		{
 			Restart();
+			return;
 		}
 
 		TimeSystem.GetInstance().UpdateTime(Time.deltaTime);
@@ -134,9 +131,7 @@ public class GameController : MonoBehaviour
 	private void Restart()
 	{
 		PreviewLabs.PlayerPrefs.DeleteAll();
-		CaS_UILayout.GetInstance().HideAll();
-		GameMap.GetInstance().ClearMap();
-		StartGame();
+		Application.LoadLevel(Application.loadedLevel);
 	}
 
 	public void BeginCinematic(TileBoundObject tbo, Cinematic cinematic, GamePhase phase, OnEventCompleted onCompleted)

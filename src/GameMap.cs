@@ -60,7 +60,7 @@ public class GameMap : MonoBehaviour, ISaveable
 
 		GameTile centre = GetCentreTile();
 		cameraOffset = gameCamera.transform.position - centre.position;
-		player = Spawn(worldMap.playerID, centre, null) as PlayerObject;
+		player = Spawn(worldMap.playerID, centre, StorageMap.GetEntry("Player")) as PlayerObject;
 		for(int x = 0; x < mapWidth; x++)
 		{
 			for(int y = 0; y < mapHeight; y++)
@@ -68,21 +68,6 @@ public class GameMap : MonoBehaviour, ISaveable
 				SpawnCell(tiles[x, y]);
 			}
 		}
-	}
-
-	public void ClearMap()
-	{
-		if(tiles == null)
-		{
-			return;
-		}
-
-		foreach(GameTile tile in tiles)
-		{
-			ClearTile(tile, false);
-			Destroy(tile.brainBindTransform.gameObject);
-		}
-		tiles = null;
 	}
 
 	private GameTile GetCentreTile()
@@ -320,6 +305,7 @@ public class GameMap : MonoBehaviour, ISaveable
 				StorageMap.SaveEntryFor(tile.boundObject);
 			}
 		}
+		StorageMap.SetEntry("Player", player.ToSaveString());
 		StorageMap.SaveEntryFor(worldMap);
 		StorageMap.SaveEntryFor(this, true);
 	}

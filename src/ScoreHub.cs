@@ -23,6 +23,10 @@ public class ScoreHub : UIElement {
 		}
 	}
 
+	public override void OnShow(float lifeTime) {
+		RefreshScores();
+	}
+
 	public override void OnUpdateElement(float deltaTime) {
 		if(IsVisible()) {
 			RefreshScores();

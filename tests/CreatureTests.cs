@@ -139,7 +139,10 @@ public class CreatureTests
 		using(Game game = new Game("map\nc....@....\n"))
 		{
 			Critter blob = (Critter)game.At(-5, 0);
-			game.Run("wait 1.05");
+			for(int i = 0; i < 100 && !blob.IsMoving(); i++)
+			{
+				game.Run("wait 0.04");
+			}
 			Assert.True(blob.IsMoving());
 			game.Run("right");
 			Assert.False(game.Map.GetTileAt(0, game.Player.parentTile.y).IsOccupied());

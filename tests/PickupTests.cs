@@ -244,6 +244,7 @@ public class PickupTests
 			Color color = ((DiamondNode)game.At(1, 1)).diamondColor;
 			game.Run("right", "right", "wait 0.5", "right", "tap", "tap", "up", "left", "wait 1.2", "left");
 			game.Restart();
+			Assert.Contains("Score_Star: 1", game.started);
 			Assert.Equal(1, Score(PickupType.Star));
 			Assert.True(game.Map.hasRed);
 			Assert.Equal("Lyre", ((RelicPickup)game.At(1, 0)).relicName);

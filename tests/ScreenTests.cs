@@ -227,9 +227,11 @@ Assert.InRange(Hub.nodeBind.localPosition.y, Hub.upper_bound_y - 1.01f, Hub.uppe
 			Assert.True(Hub.IsVisible());
 			Assert.Equal(1, game.Stat("DecryptionCount"));
 
+			Assert.Contains("Letter_A: A", game.Run("click Decryption", "click Letter_A"));
 			Assert.Contains("hide AchievementHub", game.Run("click Restart", "click Yes"));
 			Assert.Equal(0, game.Stat("DecryptionCount"));
 			Assert.Equal(GameController.GamePhase.Playing, GameController.GetInstance().currentPhase);
+			Assert.Contains("Letter_A: A", game.Run("back", "click Decryption", "click Letter_A"));
 		}
 	}
 }

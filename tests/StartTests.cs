@@ -17,6 +17,7 @@ public class StartTests
 		using(Game game = new Game(Field))
 		{
 			Assert.Contains("show InitializationHub", game.started);
+			Assert.Contains("hide InitializationHub", game.started);
 			string output = game.Run("map");
 			Assert.Equal(new Vector2(5, 4), game.Player.parentTile.tileCoords);
 			Assert.Equal(2, game.Player.world_x);
@@ -92,8 +93,10 @@ public class StartTests
 			game.Run("right", "up");
 			game.Map.hasRed = true;
 			int painted = Painted();
+			Color faded = game.Player.GetObjectColor();
 			game.Restart();
 			Assert.Equal(3, game.Player.world_x);
+			Assert.Equal(faded, game.Player.startColor);
 			Assert.Equal(painted, Painted());
 			Assert.True(game.Map.hasRed);
 			Assert.Equal(1f, game.Stat("LeaveHome"));
@@ -101,6 +104,7 @@ public class StartTests
 			GameController.GetInstance().SetState(GameController.GamePhase.Restarting);
 			game.Run("wait 0.1");
 			Assert.Equal(2, game.Player.world_x);
+			Assert.Equal(0, game.Player.currentMovementCount);
 			Assert.Equal(0, Painted());
 			Assert.False(game.Map.hasRed);
 			Assert.Equal(0f, game.Stat("LeaveHome"));

@@ -11,7 +11,8 @@ namespace UnityEngine
 	{
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
-		internal static bool loading, inStep, quitPending;
+		internal static bool loading, inStep, quitPending, levelPending;
+		internal static Action builder;
 		internal static int frame;
 		internal static double time;
 		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -273,7 +274,17 @@ namespace UnityEngine
 			while ((next = coroutines.Find(c => !c.done && c.wait is Coroutine d && d.done)) != null) Advance(next);
 			coroutines.RemoveAll(c => c.done);
 			inStep = false;
+			if (levelPending) LoadLevel();
 			if (quitPending) Quit();
+		}
+
+		internal static void LoadLevel()
+		{
+			levelPending = false;
+			Unload();
+			loading = true;
+			builder();
+			EndLoad();
 		}
 
 		internal static void EndLoad()
@@ -292,7 +303,7 @@ namespace UnityEngine
 			Host.hasQuit = true;
 		}
 
-		internal static void Reset()
+		static void Unload()
 		{
 			foreach (GameObject go in objects)
 			{
@@ -301,7 +312,12 @@ namespace UnityEngine
 			}
 			objects.Clear();
 			coroutines.Clear();
-			loading = inStep = quitPending = Host.hasQuit = false;
+		}
+
+		internal static void Reset()
+		{
+			Unload();
+			loading = inStep = quitPending = levelPending = Host.hasQuit = false;
 			frame = 0;
 			time = 0;
 			Time.deltaTime = 0;

@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine: the host's controls, the only non-Unity members besides the settable AnimationClip.length, ParticleSystem.duration and Material().
+using System;
+
 namespace UnityEngine
 {
 	public static class Host
@@ -7,6 +9,15 @@ namespace UnityEngine
 
 		public static void BeginLoad() => Engine.loading = true;
 		public static void EndLoad() => Engine.EndLoad();
+
+		// Builds the scene now and again at the end of a frame that calls Application.LoadLevel.
+		public static void LoadScene(Action build)
+		{
+			Engine.builder = build;
+			BeginLoad();
+			build();
+			EndLoad();
+		}
 
 		public static void MakePrefab(GameObject go)
 		{

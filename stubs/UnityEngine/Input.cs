@@ -45,6 +45,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static void Quit() => Engine.Quit();
+		public static int loadedLevel => 0;
+		public static void LoadLevel(int index) => Engine.levelPending = true;
 	}
 
 	public static class Debug
