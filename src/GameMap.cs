@@ -160,7 +160,7 @@ public class GameMap : MonoBehaviour, ISaveable
 		AssetPool.Destroy(tbo.gameObject);
 	}
 
-	private void ClearTile(GameTile tile, bool save)
+	private void ClearTile(GameTile tile)
 	{
 		List<TileBoundObject> objects = new List<TileBoundObject>(tile.scenery);
 		if(tile.boundObject != null)
@@ -170,7 +170,7 @@ public class GameMap : MonoBehaviour, ISaveable
 
 		foreach(TileBoundObject tbo in objects)
 		{
-			if(save && tbo != player)
+			if(tbo != player)
 			{
 				StorageMap.SaveEntryFor(tbo);
 			}
@@ -373,7 +373,7 @@ public class GameMap : MonoBehaviour, ISaveable
 			}
 			else
 			{
-				ClearTile(tile, true);
+				ClearTile(tile);
 				leaving.Add(tile);
 			}
 		}

@@ -278,7 +278,7 @@ namespace UnityEngine
 			if (quitPending) Quit();
 		}
 
-		internal static void LoadLevel()
+		static void LoadLevel()
 		{
 			levelPending = false;
 			Unload();
