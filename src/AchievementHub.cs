@@ -71,6 +71,7 @@ public class AchievementHub : UIElement {
 	public float journalInterval;
 	public float decryptionInterval;
 	public float upper_bound_y;
+	private float[] upper_bounds_y = new float[3];
 	public UIButton button_scrollUp;
 	public UIButton button_scrollDown;
 	public UIButton button_restart;
@@ -177,6 +178,7 @@ public class AchievementHub : UIElement {
 		if(this.journalEntryNodes == null) { return; }
 		for(int i = 0; i < journalEntryNodes.Length; i++) {
 			journalEntryNodes[i].gameObject.SetActive(false);
+			Destroy(journalEntryNodes[i].gameObject);
 		}
 		this.journalEntryNodes = null;
 	}
@@ -519,6 +521,7 @@ public class AchievementHub : UIElement {
 	}
 	
 	private void SetScroll(float n) {
+		upper_bound_y = upper_bounds_y[(int)currentDisplay];
 		float y = Mathf.Lerp(0, upper_bound_y, n);
 		Vector3 nodeBindPosition = new Vector3(0, y, 0);
 		nodeBind.localPosition = nodeBindPosition;
@@ -633,6 +636,7 @@ public class AchievementHub : UIElement {
 		{
 			upper_bound_y = sWorldSpaceHeight;
 		}
+		upper_bounds_y[(int)currentDisplay] = upper_bound_y;
 
 		return nodes;
 	}

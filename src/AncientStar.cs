@@ -94,8 +94,14 @@ public class AncientStar : AncientObject
 			}
 		}
 
-		//this sort will randomize the list, so we don't spawn them in a weird pattern when we pick them off
-        starPositions.Sort( (Comparison<Vector2>)RandomSort);
+		//this shuffle will randomize the list, so we don't spawn them in a weird pattern when we pick them off
+		for(int i = starPositions.Count - 1; i > 0; i--)
+		{
+			int j = UnityEngine.Random.Range(0, i + 1);
+			Vector2 swap = starPositions[i];
+			starPositions[i] = starPositions[j];
+			starPositions[j] = swap;
+		}
 	}
 
 	public override bool CanIdle ()
@@ -119,7 +125,7 @@ public class AncientStar : AncientObject
 
 		if(starPositions.Count > 0)
 		{
-			for(int p = 0; p < 3; p++)
+			for(int p = 0; p < starsPerTick; p++)
 			{
 				if(starPositions.Count <= 0)
 				{

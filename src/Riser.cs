@@ -16,6 +16,7 @@ public class Riser : MonoBehaviour {
 
     public const float buildTime = 0.25f;
     bool hasRisen = false;
+    float y;
 
     void OnBecameVisible() {
         if(!hasRisen) {
@@ -24,6 +25,11 @@ public class Riser : MonoBehaviour {
     }
 
     void OnDisable() {
+        if(hasRisen) {
+            Vector3 pos = bindTransform.localPosition;
+            pos.y = y;
+            bindTransform.localPosition = pos;
+        }
         hasRisen = false;
     }
 
@@ -33,7 +39,7 @@ public class Riser : MonoBehaviour {
         float timer = 0.0f;
         float n = 0.0f;
         
-        float y = bindTransform.localPosition.y;
+        y = bindTransform.localPosition.y;
         float s_y = y - 1.0f;
         float ny = s_y;
 

@@ -108,10 +108,10 @@ public class UnwrappableObject : MonoBehaviour
 		 if(animationName == anim_Open && openParticles != null)
 		{
 			openParticles.Play();
-			
-			if(openAudio != null)
-				openAudio.Play();
 		}
+		
+		if(animationName == anim_Open && openAudio != null)
+			openAudio.Play();
 		
 		if(animationName == anim_Close)
 		{

@@ -166,6 +166,19 @@ public class PickupTests
 	}
 
 	[Fact]
+	public void StarsSpreadOverAWindowThatIsAllEndZone()
+	{
+		string rows = "...........\n...........\n...........\n...........\n";
+		using(Game game = new Game("end 0 0 10 8\nmap\n" + rows + ".....@A....\n" + rows))
+		{
+			Assert.Contains("The star wakes", game.Run("down", "down", "up", "up", "up", "down", "right", "tap"));
+			UnityEngine.Random.seed = 26768;
+			game.Run("tap", "wait 2");
+			Assert.Equal(1f, game.Stat("StarReunited"));
+		}
+	}
+
+	[Fact]
 	public void ColouredShareBetweenThresholdsGetsTheEarlierCinematic()
 	{
 		using(Game game = new Game("map\n..........\n..........\n..@.......\n...A......\n..........\n"))

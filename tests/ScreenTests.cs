@@ -188,6 +188,22 @@ Assert.InRange(Hub.nodeBind.localPosition.y, Hub.upper_bound_y - 1.01f, Hub.uppe
 	}
 
 	[Fact]
+	public void SwitchingPagesDropsTheLeftJournalAndGivesEachPageItsOwnScrollRange()
+	{
+		using(Game game = new Game("map\n@R\n"))
+		{
+			Hub.achievementInterval = 3f;
+			game.Run("right", "tap", "tap", "back", "click Journal", "click Achievements", "click Journal", "click Achievements");
+			Assert.Empty(Hub.nodeBind.gameObject.GetComponentsInChildren<JournalEntry>(true));
+			for(int i = 0; i < 30; i++)
+			{
+				game.Run("click ScrollDown");
+			}
+			Assert.InRange(Hub.nodeBind.localPosition.y, 17f, 18f);
+		}
+	}
+
+	[Fact]
 	public void CompletedCountFollowsTheStatisticsAndClearsOnRestart()
 	{
 		using(Game game = new Game("map\n@\n"))
