@@ -244,8 +244,8 @@ public class AchievementHub : UIElement {
 		if(button_Alphabets == null || button_Alphabets.Length == 0)
 		{
 			button_Alphabets = new DecryptButton[26];
-			float width = (float)decryptColumns * decrypt_HorizontalSpacing;
-			float height  = (float)((int)(26.0f / decryptColumns + 1.0f)) * decrypt_VerticalSpacing;
+			float width = decryptColumns * decrypt_HorizontalSpacing;
+			float height  = (int)(26.0f / decryptColumns + 1.0f) * decrypt_VerticalSpacing;
 
 			float xOffset = (width * 0.5f);
 			float yOffset = (height * 0.5f);
@@ -257,8 +257,8 @@ public class AchievementHub : UIElement {
 				int x = i % decryptColumns;
 				int y = i / decryptColumns;
 
-				float xP = (float)x * decrypt_HorizontalSpacing - xOffset + decrypt_HorizontalSpacing * 0.5f;
-				float yP = (float)y * decrypt_VerticalSpacing - yOffset + decrypt_VerticalSpacing * 0.5f;
+				float xP = x * decrypt_HorizontalSpacing - xOffset + decrypt_HorizontalSpacing * 0.5f;
+				float yP = y * decrypt_VerticalSpacing - yOffset + decrypt_VerticalSpacing * 0.5f;
 				Vector3 lp = new Vector3(xP, yP, -decrypt_zOffset) * -1.0f;
 				db.buttonTransform.parent = decryptionHub.transform;
 				db.buttonTransform.localPosition = lp;
@@ -300,15 +300,15 @@ public class AchievementHub : UIElement {
 	{
 		char[] chosenLetters = new char[26];
 		bool decryptionComplete = true;
-		string blah = "";
+		string chosenLetterList = "";
 		for(int i = 0; i < button_Alphabets.Length; i++)
 		{
 			chosenLetters[i] = button_Alphabets[i].GetChosenLetter();
 			if(!button_Alphabets[i].IsMatched()) 
 				decryptionComplete = false;
-			blah += chosenLetters[i] + ",";
+			chosenLetterList += chosenLetters[i] + ",";
 		}
-		Debug.Log(blah);
+		Debug.Log(chosenLetterList);
 		if(decryptionComplete)
 		{
 			uiLayout.ShowAnnouncementHub(DialogueManager.GetInstance().GetDialogue("DECRYPT_COMPLETE").dialogueEntry);
@@ -530,7 +530,7 @@ public class AchievementHub : UIElement {
 	}
 	
 	private void ScrollAchievements(int direction, float deltaTime) {
-		float scrollDistance = (float)(direction) * (scrollSpeed * deltaTime);
+		float scrollDistance = direction * (scrollSpeed * deltaTime);
 		
 		float sum =  nodeBind.localPosition.y + scrollDistance;
 		if (sum < 0.0f)
@@ -550,9 +550,8 @@ public class AchievementHub : UIElement {
 	
 	private void HandleNodeVisibility() {
 		
-		float y = (float)nodeBind.localPosition.y;
-		float invNInterval = nodeInterval;
-		float achievementIndex = y / invNInterval;
+		float y = nodeBind.localPosition.y;
+		float achievementIndex = y / nodeInterval;
 		int before = (int)achievementIndex;
 		if(achievementIndex > 0.2f)
 		{
@@ -688,7 +687,7 @@ public class AchievementHub : UIElement {
 		{
 			if(this.currentNodes != null)
 			{
-				float normalized = (float)nodeIndex / (float)achievementNodes.Length;
+				float normalized = (float)nodeIndex / achievementNodes.Length;
 				SetScroll(normalized);
 			}
 		}
