@@ -31,7 +31,7 @@ public class ColorTracker
 				}
 			}
 		}
-		return (float)coloured / (float)(worldMap.width * worldMap.height);
+		return (float)coloured / (worldMap.width * worldMap.height);
 	}
 
 	public Color GetDominantColor()

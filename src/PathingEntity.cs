@@ -236,9 +236,6 @@ public abstract class PathingEntity : TileBoundObject, IPathingEntity
 	{				
 		if(!gameMap.GameCoordinatesAreValid(g_x, g_y))
 		{
-			int x, y;
-			gameMap.MapToWorldCoordinates(g_x, g_y, out x, out y);
-			
 			return false;
 		}
 		
@@ -271,7 +268,7 @@ public abstract class PathingEntity : TileBoundObject, IPathingEntity
 		//apply lerp position
 
 		//test target
-		float t = (float)currentWalkTime / (float)walkSpeed;
+		float t = currentWalkTime / walkSpeed;
 		if(t >= 1f)
 		{
 			t = 1f;

@@ -161,10 +161,6 @@ public class PlayerObject : PathingEntity {
             wn.RemoveBuriedObject();
             gameMap.SpawnPickupObject(pickupIdx, tile.x, tile.y);
         }
-        int world_x, world_y;
-        gameMap.MapToWorldCoordinates(tile.x, tile.y, out world_x, out world_y);
-        int g_x, g_y;
-        gameMap.WorldToMapCoordinates(world_x, world_y, out g_x, out g_y);
         Vector3 currentAngles = boundTransform.localEulerAngles;
         currentAngles.x = 0.0f;
         currentAngles.z = 0.0f;
@@ -246,7 +242,7 @@ public class PlayerObject : PathingEntity {
         }
         currentMovementCount++;
         if(currentMovementCount < movementPerColor) {
-            float t = (float)currentMovementCount / (float)movementPerColor;
+            float t = (float)currentMovementCount / movementPerColor;
             Color start = startColor;
             Color end = Color.white;
             Color toUse = Color.Lerp(start, end, t);
