@@ -6,10 +6,6 @@ public class GenericPickup : PickupObject {
     public bool canColor;
     public Cinematic pickupCinematic;
 
-	public GenericPickup()
-	{
-	}
-
     public override void OnInitialize() {
         if(randomiseColor) {
             Color c = ColorUtilities.GetRandomColor();

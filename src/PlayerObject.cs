@@ -21,10 +21,6 @@ public class PlayerObject : PathingEntity {
 
     public string anim_FailedToMove;
 
-    public PlayerObject()
-	{
-	}
-
     public void GrantPower(SpecialSpawnType powerType) {
         switch(powerType) {
             case SpecialSpawnType.Blue:

@@ -4,8 +4,4 @@ public class RelicComponent : MonoBehaviour {
     public string firstName;
     public string secondName;
     public string thirdName;
-
-	public RelicComponent()
-	{
-	}
 }

@@ -8,13 +8,6 @@ public class RelicPickup : GenericPickup {
 
     public string relicName = "";
 
-    public RelicPickup()
-	{
-		relicKey = "rSpawnCount";
-		relicIndex = -1;
-		relicName = "";
-	}
-
     public override void OnCleanObject() {
         base.OnCleanObject();
         if(relic != null) {

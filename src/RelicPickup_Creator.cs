@@ -3,8 +3,4 @@ using UnityEngine;
 public class RelicPickup_Creator : MonoBehaviour {
     public RelicComponent[] relicComponents;
     public float relicScale;
-	
-	public RelicPickup_Creator()
-	{
-	}
 }

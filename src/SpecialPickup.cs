@@ -3,10 +3,6 @@ using UnityEngine;
 public class SpecialPickup : GenericPickup {
     public SpecialSpawnType spawnType;
 
-	public SpecialPickup()
-	{
-	}
-
     public override void PickupCinematicCompleted() {
         base.PickupCinematicCompleted();
         PlayerObject po = GameMap.GetInstance().GetPlayer();
