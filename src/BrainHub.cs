@@ -57,18 +57,15 @@ public class BrainHub : MonoBehaviour
 
         // Expects the tile to have an active object. With includeEntities false, a PathingEntity
         // leaves the label hidden, but it is still stored as boundObject.
-        TileBoundObject active = tile.GetActiveObject();
+        this.boundObject = tile.GetActiveObject();
+
+        if (!includeEntities && boundObject is PathingEntity)
         {
-            this.boundObject = active;
-
-            if (!includeEntities && boundObject is PathingEntity)
-            {
-                Hide();
-                return;
-            }
-
-            boundObject.BindBrain(this);
+            Hide();
+            return;
         }
+
+        boundObject.BindBrain(this);
     }
 
     /// <summary>

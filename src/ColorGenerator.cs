@@ -53,28 +53,19 @@ public class ColorGenerator : DialogueGenerator {
 	{
 		TileBoundObject obj = dialogueRecipient as TileBoundObject;
 
-		string str;
-		string str2;
+		DialogueEntry prefix = DialogueManager.GetInstance().GetDialogue(prefixKey);
+		DialogueEntry suffix = DialogueManager.GetInstance().GetDialogue (suffixKey);
 		
-		DialogueEntry dialogue = DialogueManager.GetInstance().GetDialogue(prefixKey);
-		DialogueEntry dialogue2 = DialogueManager.GetInstance().GetDialogue (suffixKey);
-		
-		
-		str = string.Empty;
-		str2 = string.Empty;
+		string colorString = string.Empty;
 		// A recipient that is not a TileBoundObject gets the prefix and suffix with nothing
 		// between them.
 		if (obj != null) {
 			Color c = obj.GetObjectColor();
-			str = GetStringForColor(c);
+			colorString = GetStringForColor(c);
 		}
 		
-		str2 = dialogue.dialogueEntry + str  + dialogue2.dialogueEntry;
-		
 		// The new entry takes the prefix entry's colour.
-		DialogueEntry dialogueEntry = new DialogueEntry (str2, dialogue.dialogueColor);
-		
-		return dialogueEntry;
+		return new DialogueEntry (prefix.dialogueEntry + colorString + suffix.dialogueEntry, prefix.dialogueColor);
 	}
 
 	public string GetStringForColor(Color c){

@@ -119,7 +119,6 @@ public class DiamondNode : SceneryObject
 
 	public override string OnToSaveString ()
 	{
-		string oppData = '^' + string.Empty + currentPhase + "|" + ColorUtilities.ColorToString(diamondColor);
-		return oppData;
+		return '^' + string.Empty + currentPhase + "|" + ColorUtilities.ColorToString(diamondColor);
 	}
 }

@@ -14,7 +14,7 @@ public class ObjectNameGenerator : DialogueGenerator
         TileBoundObject tbo = dialogueRecipient as TileBoundObject;
 
         string newText = string.Empty;
-        string additionalText = string.Empty;
+        string entryText = string.Empty;
         Color color;
 
         Dialogue.DialogueEntry prefix = DialogueManager.GetInstance().GetDialogue(prefixKey);
@@ -24,19 +24,19 @@ public class ObjectNameGenerator : DialogueGenerator
 
         if (tbo != null)
         {
-            RelicPickup id = tbo as RelicPickup;
+            RelicPickup relic = tbo as RelicPickup;
 
-            if (id != null)
+            if (relic != null)
             {
-                newText = id.relicName;
+                newText = relic.relicName;
             }
         }
 
         // For any recipient that is not a RelicPickup, newText stays empty, so the result is just
         // the prefix followed by the suffix.
-        additionalText = prefix.dialogueEntry + newText + suffix.dialogueEntry;
+        entryText = prefix.dialogueEntry + newText + suffix.dialogueEntry;
 
-        Dialogue.DialogueEntry newEntry = new Dialogue.DialogueEntry(additionalText, color);
+        Dialogue.DialogueEntry newEntry = new Dialogue.DialogueEntry(entryText, color);
 
         return newEntry;
     }

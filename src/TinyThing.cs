@@ -88,8 +88,8 @@ public class TinyThing : PlayerStalker
 			return;
 		}
 
-		GameObject cryLord = AssetPool.Instantiate(prefab_cry);
-		cryLord.transform.position = boundTransform.position;
+		GameObject cry = AssetPool.Instantiate(prefab_cry);
+		cry.transform.position = boundTransform.position;
 	}
 
 	public override void OnRemoveFromWorld ()
